@@ -1,0 +1,9 @@
+namespace PlantSuite_Installer
+{
+  enum MessageType
+  {
+    Information,
+    Warning,
+    Error
+  }
+}

@@ -1,0 +1,10 @@
+namespace PlantSuite_Installer.Models
+{
+  public enum DeployType
+  {
+    IIS,
+    WindowsService,
+
+    InstallerUpdate
+  }
+}

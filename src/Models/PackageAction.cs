@@ -1,0 +1,9 @@
+namespace PlantSuite_Installer.Models
+{
+  public enum PackageAction
+  {
+    Nenhuma,
+    Instalar,
+    Atualizar
+  }
+}
