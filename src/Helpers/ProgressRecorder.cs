@@ -1,4 +1,4 @@
-using Microsoft.WindowsAzure.Storage.DataMovement;
+using Microsoft.Azure.Storage.DataMovement;
 using System;
 
 namespace PlantSuite_Installer.Helpers
