@@ -2,11 +2,15 @@ using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage.DataMovement;
 using PlantSuite_Installer.Helpers;
+using Serilog;
 using System;
 using System.IO;
 using System.Linq;
 
-// The installer's part: download the packages (uploaded first to the emulator) with a ProgressRecorder.
+// The installer's part: set up IIS, then download the packages (uploaded first to the emulator) with a ProgressRecorder.
+Log.Logger = new LoggerConfiguration().WriteTo.Console().CreateLogger();
+IIS.SetUp();
+
 var files = new DirectoryInfo(args[0]).GetFiles("*", SearchOption.AllDirectories);
 var container = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudBlobClient().GetContainerReference("packages");
 await container.CreateIfNotExistsAsync();
