@@ -1,4 +1,3 @@
-using PlantSuite_Installer.Models;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
